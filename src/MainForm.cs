@@ -138,7 +138,7 @@ namespace KALauncher
       {
         this.EnableLoginPanel(false, false);
         this.SignUpMode(signUpMode);
-        this.socket = new ClientSocket("server.game-portal.example", 14001, 400, new Action<InPacket>(this.ProcessPacket), new Action(this.ResetByNetwork));
+        this.socket = new ClientSocket(Properties.Settings.Default.LoginServerHost, 14001, 400, new Action<InPacket>(this.ProcessPacket), new Action(this.ResetByNetwork));
         int num1 = await this.socket.ConnectAsync();
         int errno = num1;
         if (errno == -1)

@@ -1,5 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Configuration;
+using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
 namespace KALauncher.Properties
@@ -15,6 +16,17 @@ namespace KALauncher.Properties
             get
             {
                 return defaultInstance;
+            }
+        }
+
+        [ApplicationScopedSetting]
+        [DebuggerNonUserCode]
+        [DefaultSettingValue("server.game-portal.example")]
+        public string LoginServerHost
+        {
+            get
+            {
+                return (string)this["LoginServerHost"];
             }
         }
     }
