@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using NUnit.Framework;
+
+namespace KALauncher
+{
+  // The rules the jobs rest on: cipher, packet strings, handshake, patch list entries.
+  [TestFixture]
+  public class RuleTests
+  {
+    [Test]
+    public void CipherRoundTripsWhileBothEndsAdvanceTheKey()
+    {
+      int encryptKey = 0x2F6A1C35, decryptKey = encryptKey;
+      foreach (string text in new[] { "첫 번째 패킷", "second body", "third body, longer than the others" })
+      {
+        byte[] plain = Packet.MS949.GetBytes(text);
+        byte[] body = (byte[]) plain.Clone();
+        Cipher.Encrypt(encryptKey, body);
+        encryptKey = Cipher.InnoHash(encryptKey);
+        Assert.That(body, Is.Not.EqualTo(plain));
+        Cipher.Decrypt(decryptKey, body);
+        decryptKey = Cipher.InnoHash(decryptKey);
+        Assert.That(body, Is.EqualTo(plain));
+      }
+      byte[] wrong = Packet.MS949.GetBytes("wrong key");
+      Cipher.Encrypt(encryptKey, wrong);
+      Cipher.Decrypt(encryptKey + 1, wrong);
+      Assert.That(wrong, Is.Not.EqualTo(Packet.MS949.GetBytes("wrong key")));
+    }
+
+    [Test]
+    public void PacketStringsAreFixedFieldsOrCounted()
+    {
+      OutPacket outPacket = new OutPacket(1, 5);
+      outPacket.Write("아이디", 8);
+      outPacket.Write("0123456789", 4);
+      outPacket.Write("서버 공지");
+      byte[] bytes = outPacket.ToArray();
+      Assert.That(bytes.Length, Is.EqualTo(2 + 8 + 4 + 4 + 9));
+      Assert.That(new[] { bytes[8], bytes[9] }, Is.EqualTo(new byte[2]));
+      InPacket inPacket = new InPacket(bytes);
+      inPacket.ReadBytes(2);
+      Assert.That(inPacket.ReadString(8), Is.EqualTo("아이디"));
+      Assert.That(inPacket.ReadString(4), Is.EqualTo("0123"));
+      Assert.That(inPacket.ReadString(-1), Is.EqualTo("서버 공지"));
+    }
+
+    [TestCase(0, -1)]
+    [TestCase(1, -2)]
+    public void HandshakeWithAnotherLauncherNameIsRefused(int wrongName, int expected)
+    {
+      TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      try
+      {
+        ClientSocket socket = new ClientSocket("127.0.0.1", ((IPEndPoint) listener.LocalEndpoint).Port, 400, packet => { }, () => { });
+        Task<int> connect = Task.Run(() => socket.ConnectAsync());
+        using (TcpClient peer = listener.AcceptTcpClient())
+        {
+          new Connection(peer.GetStream(), wrongName == 0 ? "old launcher" : Connection.LauncherName(0), wrongName == 1 ? "old launcher" : Connection.LauncherName(1));
+          Assert.That(connect.Result, Is.EqualTo(expected));
+        }
+      }
+      finally
+      {
+        listener.Stop();
+      }
+    }
+
+    [Test]
+    public void HandshakeWithNothingListeningGivesTheSocketError()
+    {
+      TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      int port = ((IPEndPoint) listener.LocalEndpoint).Port;
+      listener.Stop();
+      ClientSocket socket = new ClientSocket("127.0.0.1", port, 400, packet => { }, () => { });
+      Assert.That(Task.Run(() => socket.ConnectAsync()).Result, Is.EqualTo((int) SocketError.ConnectionRefused));
+    }
+
+    [Test]
+    public void PatchListEntryParsesAndPrintsBack()
+    {
+      XMRPath entry = new XMRPath("data/file.dat|3576649783|ftp://127.0.0.1/data/file.dat");
+      Assert.That(entry.FilePath, Is.EqualTo("data/file.dat"));
+      Assert.That(entry.FileHash, Is.EqualTo(3576649783u));
+      Assert.That(entry.URI, Is.EqualTo("ftp://127.0.0.1/data/file.dat"));
+      Assert.That(entry.ToString(), Is.EqualTo("data/file.dat|3576649783|ftp://127.0.0.1/data/file.dat"));
+    }
+
+    [Test]
+    public void PatchEntryOutsideTheGameFolderIsRefused()
+    {
+      string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+      string oldDirectory = Directory.GetCurrentDirectory();
+      Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(root, "game")).FullName);
+      try
+      {
+        XMRPath entry = new XMRPath("../outside.txt", 0, "ftp://127.0.0.1:1/outside.txt");
+        Assert.ThrowsAsync<InvalidDataException>(() => entry.DownloadFile());
+        Assert.That(File.Exists(Path.Combine(root, "outside.txt")), Is.False);
+      }
+      finally
+      {
+        Directory.SetCurrentDirectory(oldDirectory);
+        Directory.Delete(root, true);
+      }
+    }
+  }
+}
