@@ -28,6 +28,8 @@ namespace KALauncher
     {
       using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryPath))
         this.savedRegistry = key?.GetValueNames().ToDictionary(name => name, name => key.GetValue(name));
+      Registry.CurrentUser.DeleteSubKeyTree(RegistryPath, false);
+      this.peerClient = null;
       Properties.Settings.Default["LoginServerHost"] = "127.0.0.1";
       this.listener = new TcpListener(IPAddress.Loopback, 14001);
       this.listener.Start();
@@ -38,21 +40,26 @@ namespace KALauncher
     [TearDown]
     public void TearDown()
     {
-      if (this.peerClient != null)
+      try
       {
-        this.peerClient.Close();
-        this.WaitUntil(() => this.Log.Contains("서버와 연결이 끊어졌습니다."));
-        this.peerClient = null;
-      }
-      this.form.Dispose();
-      this.listener.Stop();
-      Registry.CurrentUser.DeleteSubKeyTree(RegistryPath, false);
-      if (this.savedRegistry != null)
-      {
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPath))
+        if (this.peerClient != null)
         {
-          foreach (KeyValuePair<string, object> value in this.savedRegistry)
-            key.SetValue(value.Key, value.Value);
+          this.peerClient.Close();
+          this.WaitUntil(() => this.Log.Contains("서버와 연결이 끊어졌습니다."));
+        }
+      }
+      finally
+      {
+        this.form.Dispose();
+        this.listener.Stop();
+        Registry.CurrentUser.DeleteSubKeyTree(RegistryPath, false);
+        if (this.savedRegistry != null)
+        {
+          using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPath))
+          {
+            foreach (KeyValuePair<string, object> value in this.savedRegistry)
+              key.SetValue(value.Key, value.Value);
+          }
         }
       }
     }
