@@ -52,7 +52,7 @@ namespace KALauncher
             {
                 var i = 2;
                 var buf = new byte[i];
-                var size = await stream.ReadAsync(buf, 0, i);
+                var size = await ReadFullyAsync(stream, buf, i);
                 if (size != 0)
                 {
                     if (size == i)
@@ -61,7 +61,7 @@ namespace KALauncher
                         if (i < 0)
                             return -1;
                         buf = new byte[i];
-                        size = await stream.ReadAsync(buf, 0, i);
+                        size = await ReadFullyAsync(stream, buf, i);
                         if (size != 0)
                         {
                             if (size == i)
@@ -111,7 +111,7 @@ namespace KALauncher
                     {
                         var i = 2;
                         var buf = new byte[i];
-                        var size = await stream.ReadAsync(buf, 0, i);
+                        var size = await ReadFullyAsync(stream, buf, i);
                         if (size == 0)
                             break;
                         if (size == i)
@@ -120,7 +120,7 @@ namespace KALauncher
                             if (i < 0)
                                 break;
                             buf = new byte[i];
-                            size = await stream.ReadAsync(buf, 0, i);
+                            size = await ReadFullyAsync(stream, buf, i);
                             if (size == 0)
                                 break;
                             if (size == i)
@@ -151,6 +151,16 @@ namespace KALauncher
                 }
             }));
             thread.Start();
+        }
+
+        // A read may return only part of a frame: read on until it is whole or the stream ends.
+        private static async Task<int> ReadFullyAsync(NetworkStream stream, byte[] buf, int count)
+        {
+            var size = 0;
+            int read;
+            while (size < count && (read = await stream.ReadAsync(buf, size, count - size)) != 0)
+                size += read;
+            return size;
         }
 
         public async Task SendPacket(OutPacket oPacket)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using NUnit.Framework;
 
@@ -69,6 +70,49 @@ namespace KALauncher
       {
         listener.Stop();
       }
+    }
+
+    [Test]
+    public void FramesSplitAcrossReadsArriveWhole()
+    {
+      TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      try
+      {
+        TaskCompletionSource<string> received = new TaskCompletionSource<string>();
+        ClientSocket socket = new ClientSocket("127.0.0.1", ((IPEndPoint) listener.LocalEndpoint).Port, 400, packet => received.TrySetResult(packet.ReadBytes(2)[1] + packet.ReadString(-1)), () => received.TrySetResult("closed"));
+        Task<int> connect = Task.Run(() => socket.ConnectAsync());
+        using (TcpClient peer = listener.AcceptTcpClient())
+        {
+          OutPacket handshake = new OutPacket(1, 1);
+          handshake.Write(0x1234);
+          handshake.Write(Connection.LauncherName(0), 256);
+          handshake.Write(0x5678);
+          handshake.Write(Connection.LauncherName(1), 256);
+          WriteSplit(peer.GetStream(), handshake.ToArray());
+          Assert.That(connect.Result, Is.EqualTo(0));
+          OutPacket notice = new OutPacket(1, 6);
+          notice.Write("나뉘어 도착한 공지");
+          byte[] body = notice.ToArray();
+          Cipher.Encrypt(0x1234, body);
+          WriteSplit(peer.GetStream(), body);
+          Assert.That(received.Task.Result, Is.EqualTo("6나뉘어 도착한 공지"));
+        }
+      }
+      finally
+      {
+        listener.Stop();
+      }
+    }
+
+    // Writes one frame in two pieces, the second after a pause.
+    private static void WriteSplit(NetworkStream stream, byte[] body)
+    {
+      stream.Write(BitConverter.GetBytes((ushort) (2 + body.Length)), 0, 2);
+      stream.Write(body, 0, body.Length / 2);
+      stream.Flush();
+      Thread.Sleep(200);
+      stream.Write(body, body.Length / 2, body.Length - body.Length / 2);
     }
 
     [Test]
