@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -64,7 +66,7 @@ namespace KALauncher
           if (!this.checkBoxAutoLogin.Checked)
             return;
           this.textBoxID.Text = (string) registryKey.GetValue("LoginID", (object) string.Empty);
-          this.textBoxPW.Text = (string) registryKey.GetValue("LoginPW", (object) string.Empty);
+          this.textBoxPW.Text = registryKey.GetValue("LoginPW") is byte[] loginPW ? Encoding.UTF8.GetString(ProtectedData.Unprotect(loginPW, (byte[]) null, DataProtectionScope.CurrentUser)) : string.Empty;
           this.buttonSignIn.Focus();
         }
       }
@@ -80,7 +82,7 @@ namespace KALauncher
           {
             subKey.SetValue("AutoLogin", (object) 1);
             subKey.SetValue("LoginID", (object) this.textBoxID.Text);
-            subKey.SetValue("LoginPW", (object) this.textBoxPW.Text);
+            subKey.SetValue("LoginPW", (object) ProtectedData.Protect(Encoding.UTF8.GetBytes(this.textBoxPW.Text), (byte[]) null, DataProtectionScope.CurrentUser));
           }
           else
           {

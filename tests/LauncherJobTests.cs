@@ -78,6 +78,8 @@ namespace KALauncher
       this.Control<TextBox>("textBoxID").Text = "tester";
       this.Control<TextBox>("textBoxPW").Text = "비밀번호";
       this.form.SaveRegistry();
+      using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryPath))
+        Assert.That(key.GetValue("LoginPW"), Is.Not.EqualTo("비밀번호"), "password stored as plain text");
       using (MainForm next = new MainForm())
       {
         Assert.That(next.Controls["textBoxID"].Text, Is.EqualTo("tester"));
