@@ -329,7 +329,7 @@ namespace KALauncher
                       int num = (int) MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
                     }
                   }
-                  success = true;
+                  success = update == null;
                 }
                 catch (UnauthorizedAccessException ex)
                 {
