@@ -26,7 +26,7 @@ namespace KALauncher
         string str;
         while ((str = sr.ReadLine()) != null)
         {
-          if (!str.TrimStart(new char[0]).StartsWith("||"))
+          if (str.Trim().Length != 0 && !str.TrimStart(new char[0]).StartsWith("||"))
             this.PathList.AddLast(new XMRPath(str.Trim()));
         }
       }
