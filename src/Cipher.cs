@@ -24,9 +24,9 @@ namespace KALauncher
         132, 127, 97, 30, 207, 197, 209, 86, 61, 202, 244, 5, 198, 229, 8, 73
         };
 
-        public static void Encrypt(int serverKey0, byte[] buf)
+        public static void Encrypt(int key, byte[] buf)
         {
-            var keyBytes = BitConverter.GetBytes(serverKey0);
+            var keyBytes = BitConverter.GetBytes(key);
             for (var i = 0; i < buf.Length; i++)
             {
                 var val = buf[i];
@@ -39,14 +39,13 @@ namespace KALauncher
 
                 MorphKey(keyBytes, val);
 
-                val = (byte)entryVal;
-                buf[i] = val;
+                buf[i] = (byte)entryVal;
             }
         }
 
-        public static void Decrypt(int serverKey1, byte[] buf)
+        public static void Decrypt(int key, byte[] buf)
         {
-            var keyBytes = BitConverter.GetBytes(serverKey1);
+            var keyBytes = BitConverter.GetBytes(key);
             for (var i = 0; i < buf.Length; i++)
             {
                 var val = buf[i];
@@ -65,12 +64,11 @@ namespace KALauncher
             }
         }
 
-        public static int InnoHash(int serverKey)
+        public static int InnoHash(int key)
         {
-            var keyBytes = BitConverter.GetBytes(serverKey);
-            var keyBytesCount = keyBytes.Length;
+            var keyBytes = BitConverter.GetBytes(key);
             var morphKeyBytes = BitConverter.GetBytes(0xC65053F2);
-            for (int i = 0; i < keyBytesCount; i++)
+            for (int i = 0; i < keyBytes.Length; i++)
                 MorphKey(morphKeyBytes, keyBytes[i]);
             return BitConverter.ToInt32(morphKeyBytes, 0);
         }
