@@ -48,7 +48,7 @@ namespace KALauncher
         lParam.dwData = new IntPtr(1027);
         lParam.cbData = this.token.Length;
         lParam.lpData = this.token;
-        NativeFunctions.SendMessage(wParam, 74, IntPtr.Zero, ref lParam);
+        NativeFunctions.SendMessage(wParam, NativeFunctions.WM_COPYDATA, IntPtr.Zero, ref lParam);
       }
       base.WndProc(ref m);
     }
@@ -141,23 +141,22 @@ namespace KALauncher
         this.EnableLoginPanel(false, false);
         this.SignUpMode(signUpMode);
         this.socket = new ClientSocket(Properties.Settings.Default.LoginServerHost, 14001, 400, new Action<InPacket>(this.ProcessPacket), new Action(this.ResetByNetwork));
-        int num1 = await this.socket.ConnectAsync();
-        int errno = num1;
+        int errno = await this.socket.ConnectAsync();
         if (errno == -1)
         {
-          int num2 = (int) MessageBox.Show("런처 업데이트가 필요합니다.");
+          MessageBox.Show("런처 업데이트가 필요합니다.");
           Application.Exit();
           return;
         }
         if (errno == -2)
         {
-          int num2 = (int) MessageBox.Show("런처 업데이트를 권장합니다.");
+          MessageBox.Show("런처 업데이트를 권장합니다.");
         }
         if (errno != 0)
         {
           this.Invoke((Delegate) new Action(() =>
           {
-            int num = (int) MessageBox.Show(string.Format("E{0} : 로그인 서버에 접속할 수 없습니다.", (object) errno));
+            MessageBox.Show(string.Format("E{0} : 로그인 서버에 접속할 수 없습니다.", (object) errno));
             this.EnableLoginPanel(true, true);
             this.SignUpMode(signUpMode);
           }));
@@ -184,7 +183,7 @@ namespace KALauncher
         {
           this.Invoke((Delegate) new Action(() =>
           {
-            int num = (int) MessageBox.Show("비밀번호가 일치하지 않습니다.");
+            MessageBox.Show("비밀번호가 일치하지 않습니다.");
             this.EnableLoginPanel(true, true);
             this.SignUpMode(signUpMode);
           }));
@@ -245,7 +244,7 @@ namespace KALauncher
                 this.EnableLoginPanel(true, true);
                 if (reason.Length == 0)
                   return;
-                int num = (int) MessageBox.Show(reason);
+                MessageBox.Show(reason);
               }));
               break;
             case 3:
@@ -294,7 +293,7 @@ namespace KALauncher
                       {
                         if (update != null)
                         {
-                          int num = (int) MessageBox.Show("기존 다운로드 예약이 취소됨. : " + xmrPath.FilePath);
+                          MessageBox.Show("기존 다운로드 예약이 취소됨. : " + xmrPath.FilePath);
                         }
                         this.Log("다운로드 예약 : " + xmrPath.FilePath);
                         update = xmrPath;
@@ -302,9 +301,7 @@ namespace KALauncher
                     }
                     this.Invoke((Delegate) new Action(() =>
                     {
-                      ProgressBar progressBarFile = this.progressBarFile;
-                      int num = progressBarFile.Value + 1;
-                      progressBarFile.Value = num;
+                      ++this.progressBarFile.Value;
                     }));
                   }
                   if (update != null)
@@ -312,7 +309,7 @@ namespace KALauncher
                     success = false;
                     try
                     {
-                      int num = (int) MessageBox.Show("애플리케이션을 다시 시작해야합니다.");
+                      MessageBox.Show("애플리케이션을 다시 시작해야합니다.");
                       FileInfo relative = new FileInfo(path);
                       Process.Start(new ProcessStartInfo(relative.FullName, string.Format("\"{0}\" {1} \"{2}\"", (object) Path.GetFullPath(update.FilePath), (object) update.FileHash, (object) update.URI))
                       {
@@ -320,41 +317,41 @@ namespace KALauncher
                       });
                       Application.Exit();
                     }
-                    catch (FileNotFoundException ex)
+                    catch (FileNotFoundException)
                     {
-                      int num = (int) MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
+                      MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
                     }
                     catch (Exception ex)
                     {
-                      int num = (int) MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
+                      MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
                     }
                   }
                   success = update == null;
                 }
-                catch (UnauthorizedAccessException ex)
+                catch (UnauthorizedAccessException)
                 {
-                  int num = (int) MessageBox.Show("관리자 권한으로 다시 실행해주세요.");
+                  MessageBox.Show("관리자 권한으로 다시 실행해주세요.");
                 }
-                catch (FileNotFoundException ex)
+                catch (FileNotFoundException)
                 {
-                  int num = (int) MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
+                  MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
                 }
-                catch (IOException ex)
+                catch (IOException)
                 {
-                  int num = (int) MessageBox.Show("게임 파일에 접근할 수 없습니다.");
+                  MessageBox.Show("게임 파일에 접근할 수 없습니다.");
                 }
                 catch (WebException ex)
                 {
-                  int num = (int) MessageBox.Show("알 수 없는 오류입니다. : (Web)" + ex.Status.ToString());
+                  MessageBox.Show("알 수 없는 오류입니다. : (Web)" + ex.Status.ToString());
                 }
                 catch (Exception ex)
                 {
-                  int num = (int) MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
+                  MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
                 }
               }
               else
               {
-                int num = (int) MessageBox.Show("클라이언트를 다시 다운로드 해주세요.");
+                MessageBox.Show("클라이언트를 다시 다운로드 해주세요.");
               }
               if (success)
               {
@@ -380,21 +377,21 @@ namespace KALauncher
                     File.Delete("d3d9.dll");
                   flag = true;
                 }
-                catch (UnauthorizedAccessException ex)
+                catch (UnauthorizedAccessException)
                 {
-                  int num = (int) MessageBox.Show("관리자 권한으로 다시 실행해주세요.");
+                  MessageBox.Show("관리자 권한으로 다시 실행해주세요.");
                 }
-                catch (FileNotFoundException ex)
+                catch (FileNotFoundException)
                 {
-                  int num = (int) MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
+                  MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
                 }
-                catch (IOException ex)
+                catch (IOException)
                 {
-                  int num = (int) MessageBox.Show("게임 파일에 접근할 수 없습니다.");
+                  MessageBox.Show("게임 파일에 접근할 수 없습니다.");
                 }
                 catch (Exception ex)
                 {
-                  int num = (int) MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
+                  MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
                 }
                 if (flag)
                 {
@@ -409,13 +406,13 @@ namespace KALauncher
                     });
                     flag = true;
                   }
-                  catch (FileNotFoundException ex)
+                  catch (FileNotFoundException)
                   {
-                    int num = (int) MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
+                    MessageBox.Show("게임 폴더에 넣고 다시 실행해주세요.");
                   }
                   catch (Exception ex)
                   {
-                    int num = (int) MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
+                    MessageBox.Show("알 수 없는 오류입니다. : " + ex.GetType().Name);
                   }
                 }
                 if (!flag)
