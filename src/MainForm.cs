@@ -213,12 +213,12 @@ namespace KALauncher
 
     private async void ProcessPacket(InPacket iPacket)
     {
-      byte num1 = iPacket.ReadByte();
-      byte num2 = iPacket.ReadByte();
-      switch (num1)
+      byte sid = iPacket.ReadByte();
+      byte mid = iPacket.ReadByte();
+      switch (sid)
       {
         case 1:
-          switch (num2)
+          switch (mid)
           {
             case 3:
               break;
@@ -235,7 +235,7 @@ namespace KALauncher
           }
           break;
         case 2:
-          switch (num2)
+          switch (mid)
           {
             case 2:
               string reason = iPacket.ReadString(-1);
@@ -260,7 +260,7 @@ namespace KALauncher
           }
           break;
         case 4:
-          switch (num2)
+          switch (mid)
           {
             case 2:
               string text2 = iPacket.ReadString(-1);
@@ -362,8 +362,8 @@ namespace KALauncher
               Application.Exit();
               return;
             case 4:
-              string messge = iPacket.ReadString(256);
-              if (messge.Length == 0)
+              string token = iPacket.ReadString(256);
+              if (token.Length == 0)
               {
                 string reason = iPacket.ReadString(-1);
                 this.Invoke((Delegate) new Action(() => MessageBox.Show(reason)));
@@ -396,7 +396,7 @@ namespace KALauncher
                 if (flag)
                 {
                   flag = false;
-                  this.token = messge;
+                  this.token = token;
                   try
                   {
                     FileInfo relative = new FileInfo("KeroroFighter.exe");
