@@ -61,12 +61,11 @@ namespace KALauncher
         {
           if (registryKey == null)
             return;
-          string num = (string) registryKey.GetValue("", (object) string.Empty);
-          this.checkBoxAutoLogin.Checked = (int) registryKey.GetValue("AutoLogin", (object) 0) != 0;
+          this.checkBoxAutoLogin.Checked = (int) registryKey.GetValue("AutoLogin", 0) != 0;
           if (!this.checkBoxAutoLogin.Checked)
             return;
-          this.textBoxID.Text = (string) registryKey.GetValue("LoginID", (object) string.Empty);
-          this.textBoxPW.Text = registryKey.GetValue("LoginPW") is byte[] loginPW ? Encoding.UTF8.GetString(ProtectedData.Unprotect(loginPW, (byte[]) null, DataProtectionScope.CurrentUser)) : string.Empty;
+          this.textBoxID.Text = (string) registryKey.GetValue("LoginID", string.Empty);
+          this.textBoxPW.Text = registryKey.GetValue("LoginPW") is byte[] loginPW ? Encoding.UTF8.GetString(ProtectedData.Unprotect(loginPW, null, DataProtectionScope.CurrentUser)) : string.Empty;
           this.buttonSignIn.Focus();
         }
       }
@@ -80,13 +79,13 @@ namespace KALauncher
         {
           if (this.checkBoxAutoLogin.Checked)
           {
-            subKey.SetValue("AutoLogin", (object) 1);
-            subKey.SetValue("LoginID", (object) this.textBoxID.Text);
-            subKey.SetValue("LoginPW", (object) ProtectedData.Protect(Encoding.UTF8.GetBytes(this.textBoxPW.Text), (byte[]) null, DataProtectionScope.CurrentUser));
+            subKey.SetValue("AutoLogin", 1);
+            subKey.SetValue("LoginID", this.textBoxID.Text);
+            subKey.SetValue("LoginPW", ProtectedData.Protect(Encoding.UTF8.GetBytes(this.textBoxPW.Text), null, DataProtectionScope.CurrentUser));
           }
           else
           {
-            subKey.SetValue("AutoLogin", (object) 0);
+            subKey.SetValue("AutoLogin", 0);
             subKey.DeleteValue("LoginID", false);
             subKey.DeleteValue("LoginPW", false);
           }
@@ -126,11 +125,11 @@ namespace KALauncher
       this.progressBarFile.Enabled = b;
       if (b)
       {
-        this.AcceptButton = (IButtonControl) this.buttonGameStart;
+        this.AcceptButton = this.buttonGameStart;
         this.buttonGameStart.Focus();
       }
       else
-        this.AcceptButton = (IButtonControl) this.buttonSignIn;
+        this.AcceptButton = this.buttonSignIn;
     }
 
     private async void buttonSignIn_Click(object sender, EventArgs e)
@@ -140,7 +139,7 @@ namespace KALauncher
       {
         this.EnableLoginPanel(false, false);
         this.SignUpMode(signUpMode);
-        this.socket = new ClientSocket(Properties.Settings.Default.LoginServerHost, 14001, 400, new Action<InPacket>(this.ProcessPacket), new Action(this.ResetByNetwork));
+        this.socket = new ClientSocket(Properties.Settings.Default.LoginServerHost, 14001, 400, this.ProcessPacket, this.ResetByNetwork);
         int errno = await this.socket.ConnectAsync();
         if (errno == -1)
         {
@@ -154,9 +153,9 @@ namespace KALauncher
         }
         if (errno != 0)
         {
-          this.Invoke((Delegate) new Action(() =>
+          this.Invoke(new Action(() =>
           {
-            MessageBox.Show(string.Format("E{0} : 로그인 서버에 접속할 수 없습니다.", (object) errno));
+            MessageBox.Show(string.Format("E{0} : 로그인 서버에 접속할 수 없습니다.", errno));
             this.EnableLoginPanel(true, true);
             this.SignUpMode(signUpMode);
           }));
@@ -181,7 +180,7 @@ namespace KALauncher
         string pass = this.textBoxPW.Text;
         if (this.signUpMode && MainForm.InputBox("사용하실 비밀번호를 똑같이 한번 더 입력해주십시오.", "비밀번호 재확인", "확인", this.textBoxPW.PasswordChar) != pass)
         {
-          this.Invoke((Delegate) new Action(() =>
+          this.Invoke(new Action(() =>
           {
             MessageBox.Show("비밀번호가 일치하지 않습니다.");
             this.EnableLoginPanel(true, true);
@@ -226,11 +225,11 @@ namespace KALauncher
               break;
             case 5:
               string text1 = iPacket.ReadString(-1);
-              this.Invoke((Delegate) new Action(() => MessageBox.Show(text1)));
+              this.Invoke(new Action(() => MessageBox.Show(text1)));
               break;
             case 6:
               string @string = iPacket.ReadString(-1);
-              this.Invoke((Delegate) new Action(() => this.Log(@string)));
+              this.Invoke(new Action(() => this.Log(@string)));
               break;
           }
           break;
@@ -239,7 +238,7 @@ namespace KALauncher
           {
             case 2:
               string reason = iPacket.ReadString(-1);
-              this.Invoke((Delegate) new Action(() =>
+              this.Invoke(new Action(() =>
               {
                 this.EnableLoginPanel(true, true);
                 if (reason.Length == 0)
@@ -248,14 +247,14 @@ namespace KALauncher
               }));
               break;
             case 3:
-              this.Invoke((Delegate) new Action(() =>
+              this.Invoke(new Action(() =>
               {
                 this.SetAuthen(true);
                 this.EnableLoginPanel(false, true);
               }));
               break;
             case 6:
-              this.Invoke((Delegate) new Action(() => this.SetAuthen(false)));
+              this.Invoke(new Action(() => this.SetAuthen(false)));
               break;
           }
           break;
@@ -273,13 +272,13 @@ namespace KALauncher
                 {
                   this.Log("메타데이터 다운로드 . . .");
                   await xmrPaths.Request();
-                  this.Invoke((Delegate) new Action(() =>
+                  this.Invoke(new Action(() =>
                   {
                     this.progressBarFile.Maximum = xmrPaths.PathList.Count;
                     this.progressBarFile.Value = this.progressBarFile.Minimum = 0;
                   }));
                   this.Log("파일 검사 . . .");
-                  XMRPath update = (XMRPath) null;
+                  XMRPath update = null;
                   foreach (XMRPath xmrPath in xmrPaths.PathList)
                   {
                     if (!xmrPath.NeedNewFile())
@@ -299,7 +298,7 @@ namespace KALauncher
                         update = xmrPath;
                       }
                     }
-                    this.Invoke((Delegate) new Action(() =>
+                    this.Invoke(new Action(() =>
                     {
                       ++this.progressBarFile.Value;
                     }));
@@ -311,7 +310,7 @@ namespace KALauncher
                     {
                       MessageBox.Show("애플리케이션을 다시 시작해야합니다.");
                       FileInfo relative = new FileInfo(path);
-                      Process.Start(new ProcessStartInfo(relative.FullName, string.Format("\"{0}\" {1} \"{2}\"", (object) Path.GetFullPath(update.FilePath), (object) update.FileHash, (object) update.URI))
+                      Process.Start(new ProcessStartInfo(relative.FullName, string.Format("\"{0}\" {1} \"{2}\"", Path.GetFullPath(update.FilePath), update.FileHash, update.URI))
                       {
                         WorkingDirectory = relative.DirectoryName
                       });
@@ -366,14 +365,14 @@ namespace KALauncher
               if (token.Length == 0)
               {
                 string reason = iPacket.ReadString(-1);
-                this.Invoke((Delegate) new Action(() => MessageBox.Show(reason)));
+                this.Invoke(new Action(() => MessageBox.Show(reason)));
               }
               else
               {
                 bool flag = false;
                 try
                 {
-                  if (MessageBox.Show((IWin32Window) this, "창모드(1024x768)로 실행하시겠습니까?", "화면 모드", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                  if (MessageBox.Show(this, "창모드(1024x768)로 실행하시겠습니까?", "화면 모드", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                     File.Delete("d3d9.dll");
                   flag = true;
                 }
@@ -421,7 +420,7 @@ namespace KALauncher
                   return;
                 }
               }
-              this.Invoke((Delegate) new Action(() => this.buttonGameStart.Enabled = true));
+              this.Invoke(new Action(() => this.buttonGameStart.Enabled = true));
               break;
           }
           break;
@@ -430,8 +429,8 @@ namespace KALauncher
 
     private void ResetByNetwork()
     {
-      this.socket = (ClientSocket) null;
-      this.Invoke((Delegate) new Action(() =>
+      this.socket = null;
+      this.Invoke(new Action(() =>
       {
         this.SetAuthen(false);
         this.EnableLoginPanel(true, true);
@@ -443,7 +442,7 @@ namespace KALauncher
 
     private void Log(string x)
     {
-      this.Invoke((Delegate) new Action(() =>
+      this.Invoke(new Action(() =>
       {
         this.richTextBoxLog.AppendText(x + "\r\n");
         this.richTextBoxLog.ScrollToCaret();
@@ -489,12 +488,12 @@ namespace KALauncher
           DialogResult = DialogResult.OK
         };
         textBox.PasswordChar = passwordChar;
-        button.Click += (EventHandler) ((sender, e) => form1.Close());
+        button.Click += (sender, e) => form1.Close();
         form1.Controls.Add((Control) label);
         form1.Controls.Add((Control) textBox);
         form1.Controls.Add((Control) button);
-        form1.AcceptButton = (IButtonControl) button;
-        return form1.ShowDialog() == DialogResult.OK ? textBox.Text : (string) null;
+        form1.AcceptButton = button;
+        return form1.ShowDialog() == DialogResult.OK ? textBox.Text : null;
       }
       finally
       {

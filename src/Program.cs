@@ -14,7 +14,7 @@ namespace KALauncher
     {
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      Application.Run((Form) new MainForm());
+      Application.Run(new MainForm());
     }
   }
 }
