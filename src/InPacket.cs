@@ -5,11 +5,11 @@ namespace KALauncher
 {
   internal class InPacket : BinaryReader
   {
-    private string str;
+    private string hex;
 
-    public InPacket(byte[] input) : base((Stream) new MemoryStream(input, false), Packet.MS949)
+    public InPacket(byte[] input) : base(new MemoryStream(input, false), Packet.MS949)
     {
-      this.str = BitConverter.ToString(input);
+      this.hex = BitConverter.ToString(input);
     }
 
     public override string ReadString() => throw new NotSupportedException();
@@ -26,7 +26,7 @@ namespace KALauncher
             size = this.ReadInt32();
             break;
           case 2:
-            size = (int) this.ReadByte() + 1;
+            size = this.ReadByte() + 1;
             break;
         }
       }
@@ -34,7 +34,7 @@ namespace KALauncher
       if (length == -1)
         length = Packet.StrLen(buf);
       byte[] destinationArray = new byte[length];
-      Array.Copy((Array) buf, (Array) destinationArray, destinationArray.Length);
+      Array.Copy(buf, destinationArray, destinationArray.Length);
       return Packet.MS949.GetString(destinationArray);
     }
 

@@ -5,7 +5,7 @@ namespace KALauncher
 {
   internal class OutPacket : BinaryWriter
   {
-    public OutPacket(int sid, int mid) : base((Stream) new MemoryStream(16), Packet.MS949)
+    public OutPacket(int sid, int mid) : base(new MemoryStream(16), Packet.MS949)
     {
       this.Write((byte) sid);
       this.Write((byte) mid);
@@ -34,7 +34,7 @@ namespace KALauncher
         length = byteCount;
       }
       byte[] destinationArray = new byte[length];
-      Array.Copy((Array) bytes, (Array) destinationArray, Math.Min(bytes.Length, length));
+      Array.Copy(bytes, destinationArray, Math.Min(bytes.Length, length));
       this.Write(destinationArray);
     }
   }

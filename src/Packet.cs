@@ -9,7 +9,7 @@ namespace KALauncher
     public static int StrLen(byte[] buf)
     {
       int index = 0;
-      while (index < buf.Length && buf[index] != (byte) 0)
+      while (index < buf.Length && buf[index] != 0)
         ++index;
       return index;
     }
