@@ -28,14 +28,14 @@ namespace KALauncher
       this.URI = strArray[2];
     }
 
-    public override string ToString() => this.FilePath + "|" + (object) this.FileHash + "|" + this.URI;
+    public override string ToString() => this.FilePath + "|" + this.FileHash + "|" + this.URI;
 
     public bool NeedNewFile()
     {
       if (!File.Exists(this.FilePath))
         return false;
       uint fileHash = SimpleHash.Function(File.ReadAllBytes(this.FilePath));
-      return (int) this.FileHash == (int) fileHash;
+      return this.FileHash == fileHash;
     }
 
     public async Task DownloadFile()
@@ -57,9 +57,8 @@ namespace KALauncher
           FtpWebRequest req = (FtpWebRequest) WebRequest.Create(this.URI);
           req.Method = "RETR";
           req.UseBinary = true;
-          WebResponse wr = await req.GetResponseAsync();
-          using (FtpWebResponse response = (FtpWebResponse) wr)
-            await response.GetResponseStream().CopyToAsync((Stream) fileStream);
+          using (FtpWebResponse response = (FtpWebResponse) await req.GetResponseAsync())
+            await response.GetResponseStream().CopyToAsync(fileStream);
         }
         finally
         {

@@ -19,14 +19,13 @@ namespace KALauncher
       FtpWebRequest req = (FtpWebRequest) WebRequest.Create(this.requestUriString);
       req.Method = "RETR";
       req.UseBinary = false;
-      WebResponse wr = await req.GetResponseAsync();
-      using (FtpWebResponse response = (FtpWebResponse) wr)
+      using (FtpWebResponse response = (FtpWebResponse) await req.GetResponseAsync())
       {
         StreamReader sr = new StreamReader(response.GetResponseStream());
         string str;
         while ((str = sr.ReadLine()) != null)
         {
-          if (str.Trim().Length != 0 && !str.TrimStart(new char[0]).StartsWith("||"))
+          if (str.Trim().Length != 0 && !str.TrimStart().StartsWith("||"))
             this.PathList.AddLast(new XMRPath(str.Trim()));
         }
       }
