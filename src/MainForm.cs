@@ -228,8 +228,8 @@ namespace KALauncher
               this.Invoke(new Action(() => MessageBox.Show(text1)));
               break;
             case 6:
-              string @string = iPacket.ReadString(-1);
-              this.Invoke(new Action(() => this.Log(@string)));
+              string line = iPacket.ReadString(-1);
+              this.Invoke(new Action(() => this.Log(line)));
               break;
           }
           break;
@@ -262,12 +262,12 @@ namespace KALauncher
           switch (mid)
           {
             case 2:
-              string text2 = iPacket.ReadString(-1);
+              string patchListUri = iPacket.ReadString(-1);
               bool success = false;
               string path = "KAAgent.exe";
               if (File.Exists(path))
               {
-                XMRPaths xmrPaths = new XMRPaths(text2);
+                XMRPaths xmrPaths = new XMRPaths(patchListUri);
                 try
                 {
                   this.Log("메타데이터 다운로드 . . .");
