@@ -30,7 +30,6 @@ namespace KALauncher
 
         public ClientSocket(string host, int port, int serverType, Action<InPacket> processPacket, Action afterClose)
         {
-            client = new TcpClient();
             Host = host;
             Port = port;
             ServerType = serverType;
