@@ -224,8 +224,8 @@ namespace KALauncher
             case 4:
               break;
             case 5:
-              string text1 = iPacket.ReadString(-1);
-              this.Invoke(new Action(() => MessageBox.Show(text1)));
+              string text = iPacket.ReadString(-1);
+              this.Invoke(new Action(() => MessageBox.Show(text)));
               break;
             case 6:
               string line = iPacket.ReadString(-1);
